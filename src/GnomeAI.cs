@@ -59,7 +59,7 @@ public class GnomeAI : MonoBehaviour
 				gnomeBehaviour = this.GetComponent<GnomeBehaviour>();
 				pathfinding = GameObject.Find("Pathfinding").GetComponent<Pathfinding>();
 				player = Convenience.GetPlayer();
-				anim = this.transform.GetUltimateParent().GetComponentInChildren<Animator>();
+				anim = Convenience.GetUltimateParent(this.transform).GetComponentInChildren<Animator>();
 				attackHandler = this.GetComponentInChildren<GnomeAttackHandler>();
 
 				walkSpeed = Random.Range(walkSpeedMin, walkSpeedMax);

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks the player's health orb, where PlayerStats spawns the damage visual.
+/// </summary>
+public class HealthOrbBehaviour : MonoBehaviour {
+}
