@@ -28,6 +28,7 @@ public class EndScreenController : MonoBehaviour {
 		guiMaster.FadeOut(Color.white, 2f, true);
 
 		gUITextStyle = new GUIStyle();
+		isTransitioning = true;
 
 	}
 	

@@ -87,11 +87,12 @@ public class GnomeBehaviour : MonoBehaviour {
 			// Stop updating
 			ai.enabled = false;
 			GetComponentInChildren<Animator>().enabled = false;
-			controller.enabled = false;
 
-			// Ragdoll
+			// Ragdoll; the controller is turned off after it, since the ragdoll enables every
+			// collider
 			Convenience.ToggeRagdoll(gameObject, true);
 			Convenience.ToggleGravity(gameObject, true);
+			controller.enabled = false;
 			Instantiate(blood, point, blood.rotation);
 
 			// Once unparented, the weapon's attack handler removes itself, so the corpse stops

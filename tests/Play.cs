@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+// Builds the level as the start does, in a folder of the test's own, and runs its frames.
+static class Play
+{
+    public static void Level()
+    {
+        Application.dataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Application.dataPath);
+        SaveLoad.currentFilePath = Application.dataPath + "/SaveGame.sav";
+        UnityEngine.Random.seed = 1;
+        Input.Reset();
+        Host.hasQuit = false;
+        global::Level.Build();
+    }
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count && !Host.hasQuit; i++)
+            Host.Step(1f / 60f);
+    }
+
+    public static GameObject Find(string name)
+    {
+        return GameObject.Find(name);
+    }
+
+    public static T Get<T>(string name) where T : Component
+    {
+        return GameObject.Find(name).GetComponentInChildren<T>();
+    }
+
+    // A private field of a script, as the script computed it.
+    public static T Field<T>(object script, string name)
+    {
+        return (T)script.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(script);
+    }
+}
