@@ -259,11 +259,11 @@ public class PlaceholderAI : MonoBehaviour
 
 	private bool PlayerWithinVisionCone()
 	{
-		// Both angles are unsigned (0 to 180) and measured from world +Z in the XZ plane.
-		float angleBetweenForwardAndVectorUp = Vector2.Angle(Vector2.up, new Vector2(transform.forward.x, transform.forward.z));
-		float angleBetweenGnomeAndPlayer = Vector2.Angle(Vector2.up, new Vector2(player.position.x, player.position.z) - new Vector2(transform.position.x, transform.position.z));
+		// The unsigned angle (0 to 180) between the forward and the direction to the player, both
+		// flattened to the XZ plane.
+		float angleBetweenForwardAndPlayer = Vector2.Angle(new Vector2(transform.forward.x, transform.forward.z), new Vector2(player.position.x, player.position.z) - new Vector2(transform.position.x, transform.position.z));
 
-		if (Mathf.DeltaAngle(angleBetweenForwardAndVectorUp, angleBetweenGnomeAndPlayer) <= perceptionConeAngle)
+		if (angleBetweenForwardAndPlayer <= perceptionConeAngle)
 		{
 			return true;
 		}
