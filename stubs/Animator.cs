@@ -41,12 +41,6 @@ namespace UnityEngine
             return floats.TryGetValue(name, out value) ? value : 0f;
         }
 
-        public int GetInteger(string name)
-        {
-            int value;
-            return ints.TryGetValue(name, out value) ? value : 0;
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo { tag = currentTag };

@@ -18,8 +18,6 @@ namespace UnityEngine
 
     public enum ScaleMode
     {
-        StretchToFill,
-        ScaleAndCrop,
         ScaleToFit
     }
 

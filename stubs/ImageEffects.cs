@@ -15,9 +15,7 @@ namespace UnityEngine
         public enum FogMode
         {
             AbsoluteYAndDistance,
-            AbsoluteY,
-            Distance,
-            RelativeYAndDistance
+            AbsoluteY
         }
 
         public FogMode fogMode = FogMode.AbsoluteYAndDistance;

@@ -39,11 +39,6 @@ namespace UnityEngine
             return axes.TryGetValue(axisName, out value) ? value : 0f;
         }
 
-        public static float GetAxisRaw(string axisName)
-        {
-            return GetAxis(axisName);
-        }
-
         // A button is held while the host holds it, or while an axis of that name is not zero.
         public static bool GetButton(string buttonName)
         {
@@ -60,31 +55,9 @@ namespace UnityEngine
             return !buttons.Contains(buttonName) && lastButtons.Contains(buttonName);
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return keys.Contains(key);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return keys.Contains(key) && !lastKeys.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return !keys.Contains(key) && lastKeys.Contains(key);
-        }
-
-        // Only the left button (0) is ever pressed, by Click: down in one frame, up in the next, so
-        // each click is a press of its own even in consecutive frames.
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && leftClick;
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return button == 0 && leftClick;
         }
 
         internal static bool leftClickThisFrame
@@ -112,11 +85,6 @@ namespace UnityEngine
                 pendingKeys.Add(key);
             else
                 pendingKeys.Remove(key);
-        }
-
-        public static void SetMousePosition(Vector3 position)
-        {
-            pendingMouse = position;
         }
 
         // A left click at a GUI point (origin top left) in the next frame; the button is up after.

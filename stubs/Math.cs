@@ -18,22 +18,9 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 up { get { return new Vector2(0f, 1f); } }
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-        public static Vector2 one { get { return new Vector2(1f, 1f); } }
-        public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
         public float sqrMagnitude { get { return x * x + y * y; } }
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
-
-        public Vector2 normalized
-        {
-            get
-            {
-                float m = magnitude;
-                return m > 1e-5f ? this / m : zero;
-            }
-        }
 
         public static float Angle(Vector2 from, Vector2 to)
         {
@@ -46,38 +33,11 @@ namespace UnityEngine
             return (float)Math.Acos(c) * Mathf.Rad2Deg;
         }
 
-        public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
         public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
-
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-        }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-        public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
-        public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
-
-        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-
-        public override bool Equals(object other)
-        {
-            if (!(other is Vector2))
-            {
-                return false;
-            }
-            Vector2 o = (Vector2)other;
-            return x.Equals(o.x) && y.Equals(o.y);
-        }
-
-        public override int GetHashCode() { return HashCode.Combine(x, y); }
 
         public override string ToString()
         {
@@ -98,21 +58,11 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-            z = 0f;
-        }
-
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 
         public float this[int index]
         {
@@ -169,27 +119,6 @@ namespace UnityEngine
 
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
-        public static float Angle(Vector3 from, Vector3 to)
-        {
-            float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (d < 1e-15f)
-            {
-                return 0f;
-            }
-            float c = Mathf.Clamp(Dot(from, to) / d, -1f, 1f);
-            return (float)Math.Acos(c) * Mathf.Rad2Deg;
-        }
-
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float s = Dot(onNormal, onNormal);
-            if (s < Mathf.Epsilon)
-            {
-                return zero;
-            }
-            return onNormal * (Dot(vector, onNormal) / s);
-        }
-
         public static Vector3 Max(Vector3 a, Vector3 b)
         {
             return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
@@ -198,17 +127,6 @@ namespace UnityEngine
         public static Vector3 Min(Vector3 a, Vector3 b)
         {
             return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
-        }
-
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 to = target - current;
-            float dist = to.magnitude;
-            if (dist <= maxDistanceDelta || dist == 0f)
-            {
-                return target;
-            }
-            return current + to / dist * maxDistanceDelta;
         }
 
         public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
@@ -223,11 +141,6 @@ namespace UnityEngine
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        }
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         }
 
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
@@ -434,31 +347,6 @@ namespace UnityEngine
             return Normalized(q);
         }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float cos = Dot(a, b);
-            if (cos < 0f)
-            {
-                cos = -cos;
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            }
-            float wa, wb;
-            if (cos > 0.9995f)
-            {
-                wa = 1f - t;
-                wb = t;
-            }
-            else
-            {
-                float theta = (float)Math.Acos(cos);
-                float sin = (float)Math.Sin(theta);
-                wa = (float)Math.Sin((1f - t) * theta) / sin;
-                wb = (float)Math.Sin(t * theta) / sin;
-            }
-            return Normalized(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
-        }
-
         public static Quaternion Inverse(Quaternion q)
         {
             float n = Dot(q, q);
@@ -467,16 +355,6 @@ namespace UnityEngine
                 return identity;
             }
             return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-        }
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = Dot(a, b);
-            if (d > 0.999999f)
-            {
-                return 0f;
-            }
-            return (float)Math.Acos(Math.Min(Math.Abs(d), 1f)) * 2f * Mathf.Rad2Deg;
         }
 
         public static float Dot(Quaternion a, Quaternion b)
@@ -522,21 +400,6 @@ namespace UnityEngine
             return v + q.w * t + Vector3.Cross(u, t);
         }
 
-        public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-        public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
-        public override bool Equals(object other)
-        {
-            if (!(other is Quaternion))
-            {
-                return false;
-            }
-            Quaternion o = (Quaternion)other;
-            return x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
-        }
-
-        public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
-
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
@@ -547,102 +410,18 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public static readonly float Epsilon = 1.17549435E-38f;
         public const float Deg2Rad = PI * 2f / 360f;
         public const float Rad2Deg = 360f / (PI * 2f);
 
         public static float Sin(float f) { return (float)Math.Sin(f); }
-        public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Tan(float f) { return (float)Math.Tan(f); }
-        public static float Asin(float f) { return (float)Math.Asin(f); }
-        public static float Acos(float f) { return (float)Math.Acos(f); }
-        public static float Atan(float f) { return (float)Math.Atan(f); }
-        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int value) { return Math.Abs(value); }
         public static float Min(float a, float b) { return a < b ? a : b; }
-        public static int Min(int a, int b) { return a < b ? a : b; }
         public static float Max(float a, float b) { return a > b ? a : b; }
-        public static int Max(int a, int b) { return a > b ? a : b; }
 
-        public static float Min(params float[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0f;
-            }
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] < m)
-                {
-                    m = values[i];
-                }
-            }
-            return m;
-        }
-
-        public static int Min(params int[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0;
-            }
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] < m)
-                {
-                    m = values[i];
-                }
-            }
-            return m;
-        }
-
-        public static float Max(params float[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0f;
-            }
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] > m)
-                {
-                    m = values[i];
-                }
-            }
-            return m;
-        }
-
-        public static int Max(params int[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0;
-            }
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] > m)
-                {
-                    m = values[i];
-                }
-            }
-            return m;
-        }
-
-        public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-        public static float Exp(float power) { return (float)Math.Exp(power); }
-        public static float Log(float f) { return (float)Math.Log(f); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
-        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
         public static float Round(float f) { return (float)Math.Round(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
@@ -655,42 +434,12 @@ namespace UnityEngine
             return value > max ? max : value;
         }
 
-        public static int Clamp(int value, int min, int max)
-        {
-            if (value < min)
-            {
-                return min;
-            }
-            return value > max ? max : value;
-        }
-
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
-
-        public static float InverseLerp(float a, float b, float value)
-        {
-            return a != b ? Clamp01((value - a) / (b - a)) : 0f;
-        }
-
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            if (Math.Abs(target - current) <= maxDelta)
-            {
-                return target;
-            }
-            return current + Sign(target - current) * maxDelta;
-        }
 
         public static float Repeat(float t, float length)
         {
             return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
-        }
-
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2f);
-            return length - Math.Abs(t - length);
         }
 
         public static float DeltaAngle(float current, float target)
@@ -703,24 +452,9 @@ namespace UnityEngine
             return d;
         }
 
-        public static float LerpAngle(float a, float b, float t)
-        {
-            return a + DeltaAngle(a, b) * Clamp01(t);
-        }
-
         public static bool Approximately(float a, float b)
         {
             return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-        }
-
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-        }
-
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         }
 
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
@@ -742,11 +476,6 @@ namespace UnityEngine
                 currentVelocity = 0f;
             }
             return output;
-        }
-
-        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
-        {
-            return SmoothDampAngle(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
         }
 
         public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
@@ -785,33 +514,13 @@ namespace UnityEngine
         }
 
         public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-        public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-        public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-        public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
 
         public static Color Lerp(Color a, Color b, float t)
         {
             t = Mathf.Clamp01(t);
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
-
-        public static Color operator *(Color c, float d) { return new Color(c.r * d, c.g * d, c.b * d, c.a * d); }
-        public static Color operator *(float d, Color c) { return new Color(c.r * d, c.g * d, c.b * d, c.a * d); }
-        public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
-        public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
-        public static Color operator -(Color a, Color b) { return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a); }
-
-        public static bool operator ==(Color a, Color b)
-        {
-            float dr = a.r - b.r, dg = a.g - b.g, db = a.b - b.b, da = a.a - b.a;
-            return dr * dr + dg * dg + db * db + da * da < 9.99999944E-11f;
-        }
-
-        public static bool operator !=(Color a, Color b) { return !(a == b); }
 
         public override bool Equals(object other)
         {
@@ -851,30 +560,7 @@ namespace UnityEngine
         public float xMax { get { return x + width; } set { width = value - x; } }
         public float yMax { get { return y + height; } set { height = value - y; } }
 
-        public Vector2 center
-        {
-            get { return new Vector2(x + width / 2f, y + height / 2f); }
-            set { x = value.x - width / 2f; y = value.y - height / 2f; }
-        }
-
-        public Vector2 position
-        {
-            get { return new Vector2(x, y); }
-            set { x = value.x; y = value.y; }
-        }
-
-        public Vector2 size
-        {
-            get { return new Vector2(width, height); }
-            set { width = value.x; height = value.y; }
-        }
-
         public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains(Vector3 point)
         {
             return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
         }
@@ -919,27 +605,9 @@ namespace UnityEngine
             SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
         }
 
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.min);
-            Encapsulate(bounds.max);
-        }
-
-        public void Expand(float amount)
-        {
-            amount *= 0.5f;
-            m_Extents += new Vector3(amount, amount, amount);
-        }
-
         public void Expand(Vector3 amount)
         {
             m_Extents += amount * 0.5f;
-        }
-
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 mn = min, mx = max, omn = bounds.min, omx = bounds.max;
-            return mn.x <= omx.x && mx.x >= omn.x && mn.y <= omx.y && mx.y >= omn.y && mn.z <= omx.z && mx.z >= omn.z;
         }
 
         public bool IntersectRay(Ray ray, out float distance)
@@ -1000,16 +668,6 @@ namespace UnityEngine
 
         public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
         public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-
-        public Vector3 GetPoint(float distance)
-        {
-            return m_Origin + m_Direction * distance;
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", m_Origin, m_Direction);
-        }
     }
 
     public static class Random
@@ -1037,37 +695,6 @@ namespace UnityEngine
                 return min;
             }
             return s_Rng.Next(min, max);
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 p = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                    if (p.sqrMagnitude <= 1f)
-                    {
-                        return p;
-                    }
-                }
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 p = insideUnitSphere;
-                    float m = p.magnitude;
-                    if (m > 1e-4f)
-                    {
-                        return p / m;
-                    }
-                }
-            }
         }
     }
 }

@@ -65,23 +65,9 @@ namespace UnityEngine
                 Host.QueueDestroy(obj);
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Host.Clone(original, null, null);
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Host.Clone(original, position, rotation);
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in Host.SceneObjects())
-                foreach (Component c in go.components)
-                    if (c is T t)
-                        return t;
-            return null;
         }
     }
 
@@ -92,10 +78,6 @@ namespace UnityEngine
         internal bool isPrefab;
         public string tag = "Untagged";
         public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -109,19 +91,9 @@ namespace UnityEngine
             get { return (Transform)components[0]; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public bool activeInHierarchy
         {
             get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
-        }
-
-        public void SetActive(bool value)
-        {
-            activeSelf = value;
         }
 
         public T AddComponent<T>() where T : Component
@@ -198,20 +170,6 @@ namespace UnityEngine
                     return go;
             return null;
         }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> found = new List<GameObject>();
-            foreach (GameObject go in Host.SceneObjects())
-                if (go.tag == tag && go.activeInHierarchy)
-                    found.Add(go);
-            return found.ToArray();
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            Host.Send(this, methodName, value == null ? new object[0] : new[] { value });
-        }
     }
 
     public class Component : Object
@@ -246,10 +204,8 @@ namespace UnityEngine
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Light light { get { return GetComponent<Light>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
 
         public T GetComponent<T>() { return gameObject_.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject_.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObject_.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObject_.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return gameObject_.GetComponentsInChildren<T>(); }
@@ -273,16 +229,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Host.StartCoroutine(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Host.StopCoroutines(this);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 

@@ -165,9 +165,6 @@ namespace UnityEngine
         public Vector3 point;
         public Vector3 normal;
         public float distance;
-
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
 
     public struct ContactPoint
@@ -183,10 +180,6 @@ namespace UnityEngine
         public Collider collider;
         public ContactPoint[] contacts;
         public Vector3 relativeVelocity;
-
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public static class LayerMask

@@ -189,11 +189,6 @@ namespace UnityEngine
             colors["_Color"] = Color.white;
         }
 
-        public Material(Shader shader) : this()
-        {
-            this.shader = shader;
-        }
-
         public Material(Material source)
         {
             name = source.name;

@@ -45,11 +45,6 @@ namespace UnityEngine
             get { return parent_ == null ? this : parent_.root; }
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
         public Vector3 lossyScale
         {
             get { return parent_ == null ? localScale : Vector3.Scale(parent_.lossyScale, localScale); }
@@ -112,21 +107,11 @@ namespace UnityEngine
             return rotation * direction;
         }
 
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
         public void LookAt(Vector3 worldPosition)
         {
             Vector3 direction = worldPosition - position;
             if (direction != Vector3.zero)
                 rotation = Quaternion.LookRotation(direction);
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position);
         }
 
         // Unity 4's RotateAroundLocal takes its angle in radians.
@@ -135,35 +120,12 @@ namespace UnityEngine
             localRotation = localRotation * Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis);
         }
 
-        public void Rotate(Vector3 eulers)
-        {
-            localRotation = localRotation * Quaternion.Euler(eulers);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += TransformDirection(translation);
-        }
-
         public bool IsChildOf(Transform ancestor)
         {
             for (Transform t = this; t != null; t = t.parent_)
                 if (t == ancestor)
                     return true;
             return false;
-        }
-
-        public Transform Find(string name)
-        {
-            foreach (Transform child in children)
-                if (child.name == name)
-                    return child;
-            return null;
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         public IEnumerator GetEnumerator()
