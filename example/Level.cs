@@ -78,6 +78,8 @@ public static class Level
             asc.bGTracks[i] = Obj("Track" + (i + 1), audio, 0f, 0f, 0f).AddComponent<CrossFader>();
             asc.bGTracks[i].music = Clip("music" + (i + 1), 60f);
         }
+        // The track past the facility is silent until the player nears its transition.
+        asc.bGTracks[2].volumeMultiplier = 0f;
         asc.transitions = Transitions(audio);
         GameObject facility = Obj("TheFacility", audio, 0f, 0f, 15f);
         Box(facility, new Vector3(0f, 5f, 0f), new Vector3(40f, 10f, 70f), true);
