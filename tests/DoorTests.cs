@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -5,49 +7,43 @@ using Xunit;
 
 public class DoorTests
 {
+    // The player and then a gnome enter the trigger; the door stays open until the gnome leaves too.
     [Fact]
-    public void PlayerInTheTriggerSlidesBothHalvesOpenAndTheyCloseOnceItLeaves()
+    public void OpensOnceWhilePlayerOrEnemyIsInsideAndClosesAfterTheLastLeaves()
     {
-        Host.NewScene();
-        GameObject door = new GameObject("Door");
-        door.transform.position = new Vector3(0, 0, 10);
-        BoxCollider trigger = door.AddComponent<BoxCollider>();
-        trigger.isTrigger = true;
-        trigger.size = new Vector3(4, 3, 4);
-        door.AddComponent<AudioSource>();
-        DoorController controller = door.AddComponent<DoorController>();
-        controller.doorLeft = Half("DoorLeft", door, -1f, 90f);
-        controller.doorRight = Half("DoorRight", door, 1f, -90f);
-        GameObject player = new GameObject("Player") { tag = "Player" };
-        player.AddComponent<CharacterController>();
-        player.AddComponent<Rigidbody>().isKinematic = true;
-        player.transform.position = new Vector3(0, 0, 0);
-        Host.Ready();
-
-        Frames(10);
-        Assert.Equal(-1f, controller.doorLeft.position.x, 3);
-        player.transform.position = new Vector3(0, 0, 10);
-        Frames(120);
-        Assert.Equal(-1.8f, controller.doorLeft.position.x, 3);
-        Assert.Equal(1.8f, controller.doorRight.position.x, 3);
-        player.transform.position = new Vector3(0, 0, 20);
-        Frames(120);
-        Assert.Equal(-1f, controller.doorLeft.position.x, 3);
-        Assert.Equal(1f, controller.doorRight.position.x, 3);
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            Play.Level();
+            Transform left = Play.Find("DoorLeft").transform, right = Play.Find("DoorRight").transform;
+            Transform player = Play.Find("Player").transform, gnome = Play.Find("Gnome1").transform;
+            Play.Frames(2);
+            player.position = new Vector3(0, 0, 9);
+            Play.Frames(60);
+            Assert.Equal(-1.5f, left.position.x, 3);
+            Assert.Equal(1.5f, right.position.x, 3);
+            gnome.position = new Vector3(1.5f, 0, 11);
+            Play.Frames(5);
+            player.position = new Vector3(0, 0, 2);
+            Play.Frames(30);
+            Assert.Equal(-1.5f, left.position.x, 3);
+            gnome.position = new Vector3(-6, 0, 28);
+            Play.Frames(60);
+            Assert.Equal(-0.5f, left.position.x, 3);
+            Assert.Equal(0.5f, right.position.x, 3);
+            Assert.Equal(1, Count(log, "Door plays door_open"));
+            Assert.Equal(1, Count(log, "Door plays door_close"));
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
     }
 
-    private static Transform Half(string name, GameObject door, float x, float yaw)
+    private static int Count(StringWriter log, string text)
     {
-        GameObject half = new GameObject(name);
-        half.transform.parent = door.transform;
-        half.transform.localPosition = new Vector3(x, 0, 0);
-        half.transform.localRotation = Quaternion.Euler(0, yaw, 0);
-        return half.transform;
-    }
-
-    private static void Frames(int count)
-    {
-        for (int i = 0; i < count; i++)
-            Host.Step(1f / 60f);
+        return log.ToString().Split(text).Length - 1;
     }
 }
