@@ -107,7 +107,7 @@ namespace UnityEngine
                 float allowed = step;
                 foreach (Collider other in Physics.Colliders())
                 {
-                    if (other.isTrigger || other == this || other.transform.IsChildOf(transform) || Physics.Ignored(this, other))
+                    if (!Blocks(other))
                         continue;
                     Bounds b = other.bounds;
                     if (!Physics.Overlap(moved, b) || Physics.Overlap(box, b))
@@ -120,8 +120,20 @@ namespace UnityEngine
                 shift[axis] = allowed;
                 transform.position += shift;
             }
+            // As in Unity, a sideways move ends in a step down of the step offset (0.3), which
+            // finds the ground.
+            Bounds now = bounds, down = new Bounds(now.center - Vector3.up * 0.3f, now.size);
+            if (motion.y <= 0f && (motion.x != 0f || motion.z != 0f))
+                foreach (Collider other in Physics.Colliders())
+                    if (Blocks(other) && Physics.Overlap(down, other.bounds) && !Physics.Overlap(now, other.bounds))
+                        collisionFlags |= CollisionFlags.Below;
             isGrounded = (collisionFlags & CollisionFlags.Below) != 0;
             return collisionFlags;
+        }
+
+        private bool Blocks(Collider other)
+        {
+            return !other.isTrigger && other != this && !other.transform.IsChildOf(transform) && !Physics.Ignored(this, other);
         }
     }
 

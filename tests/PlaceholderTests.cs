@@ -16,4 +16,37 @@ public class PlaceholderTests
         Play.Frames(30);
         Assert.Equal(chases, ai.running > 0.9f);
     }
+
+    [Fact]
+    public void WandersNearItsSpawnRunsAtAPlayerInRangeDiesAsARagdollAndFallsOutOfTheWorld()
+    {
+        Play.Level();
+        PlaceholderAI ai = Play.Get<PlaceholderAI>("Placeholder");
+        Transform player = Play.Find("Player").transform;
+        // Straight ahead but out of its 5-unit range, the player is not chased.
+        player.position = new Vector3(15, 0, 59);
+        Play.Frames(240);
+        Assert.InRange(Vector3.Distance(ai.transform.position, new Vector3(15, 0, 50)), 0.3f, 3f);
+        Assert.True(ai.running <= 0.4f);
+        // In range, 40 degrees off its heading: it turns to the player and runs at it.
+        player.position = ai.transform.position + Quaternion.Euler(0, 40, 0) * ai.transform.forward * 4.5f;
+        Play.Frames(45);
+        Vector3 toPlayer = player.position - ai.transform.position;
+        Assert.True(Vector3.Dot(ai.transform.forward, toPlayer.normalized) > 0.995f);
+        Assert.True(toPlayer.magnitude < 3.5f);
+        ai.Death(ai.transform.position);
+        Play.Frames(1);
+        Assert.False(ai.GetComponent<GnomeControlScript>().enabled);
+        foreach (Transform item in new[] { ai.leftHandItem, ai.rightHandItem })
+        {
+            Assert.False(item.rigidbody.IsSleeping());
+            Assert.Null(item.parent);
+            Assert.Null(item.GetComponent<FixedJoint>());
+        }
+        // Rebuilt and put past the floor's edge, it falls and is gone below the world floor.
+        Play.Level();
+        Play.Find("Placeholder").transform.position = new Vector3(25, 0, 50);
+        Play.Frames(60);
+        Assert.Null(Play.Find("Placeholder"));
+    }
 }
