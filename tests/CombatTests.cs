@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -30,7 +29,7 @@ public class CombatTests
         anim2.SetState("defend", null);
         anim2.SetFloat("blocking", 1);
         gnome2.transform.position = new Vector3(0.3f, 0, 1.2f);
-        Assert.Contains("Gnome2 plays shield_hit", Sounds(2));
+        Assert.Contains("Gnome2 plays shield_hit", Play.Printed(() => Play.Frames(2)));
         Assert.True(anim2.GetBool("hitblocked"));
         Assert.False(gnome2.isDead);
         // Gnome1's corpse fades from 10 s after its death and is gone 2 s later.
@@ -50,7 +49,7 @@ public class CombatTests
         Play.Find("Gnome2").transform.position = new Vector3(0, 0, 1.2f);
         anim.SetState("fight", "attack");
         anim.SetFloat("damaging", 1);
-        Assert.Contains("Speech plays gnome_grunt", Sounds(30));
+        Assert.Contains("Speech plays gnome_grunt", Play.Printed(() => Play.Frames(30)));
         Assert.Equal(90, player.health);
         Assert.Equal("HealthOrb", Play.Find("DamageVisual(Clone)").transform.parent.name);
         Assert.Contains(GUI.lastFrame, c => c.text == "fadeOut" && c.color.r == 1 && c.color.g == 0 && c.color.a > 0);
@@ -75,15 +74,5 @@ public class CombatTests
         Assert.Equal(GnomeAIState.Fighting, ai.GetState());
         Assert.Equal(direction, Math.Sign(ai.GetComponent<GnomeBehaviour>().running));
         Assert.Equal(attacks, Play.Get<Animator>("Gnome1").GetBool("attacking"));
-    }
-
-    private static string Sounds(int frames)
-    {
-        TextWriter console = Console.Out;
-        StringWriter sounds = new StringWriter();
-        Console.SetOut(sounds);
-        Play.Frames(frames);
-        Console.SetOut(console);
-        return sounds.ToString();
     }
 }

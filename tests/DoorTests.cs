@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -11,10 +9,7 @@ public class DoorTests
     [Fact]
     public void OpensOnceWhilePlayerOrEnemyIsInsideAndClosesAfterTheLastLeaves()
     {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
+        string log = Play.Printed(() =>
         {
             Play.Level();
             Transform left = Play.Find("DoorLeft").transform, right = Play.Find("DoorRight").transform;
@@ -33,17 +28,13 @@ public class DoorTests
             Play.Frames(60);
             Assert.Equal(-0.5f, left.position.x, 3);
             Assert.Equal(0.5f, right.position.x, 3);
-            Assert.Equal(1, Count(log, "Door plays door_open"));
-            Assert.Equal(1, Count(log, "Door plays door_close"));
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        });
+        Assert.Equal(1, Count(log, "Door plays door_open"));
+        Assert.Equal(1, Count(log, "Door plays door_close"));
     }
 
-    private static int Count(StringWriter log, string text)
+    private static int Count(string log, string text)
     {
-        return log.ToString().Split(text).Length - 1;
+        return log.Split(text).Length - 1;
     }
 }

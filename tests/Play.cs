@@ -33,6 +33,23 @@ static class Play
         return GameObject.Find(name).GetComponentInChildren<T>();
     }
 
+    // What the scripts print (the sounds among it) while the action runs.
+    public static string Printed(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return printed.ToString();
+    }
+
     // A private field of a script, as the script computed it.
     public static T Field<T>(object script, string name)
     {

@@ -1,23 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class SceneryTests
 {
-    private static string Capture(Action act)
-    {
-        StringWriter log = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(log);
-        try { act(); }
-        finally { Console.SetOut(old); }
-        return log.ToString();
-    }
-
     private static void MovePlayer(float x, float y, float z)
     {
         Play.Find("Player").transform.position = new Vector3(x, y, z);
@@ -30,7 +19,7 @@ public class SceneryTests
         Play.Level();
         Animator anim = Play.Get<Animator>("Player");
         PlayerFootsteps foot = Play.Get<PlayerFootsteps>("FootRight");
-        string log = Capture(() =>
+        string log = Play.Printed(() =>
         {
             anim.SetFloat("footstepleft", 1);
             Play.Frames(1);
@@ -106,7 +95,7 @@ public class SceneryTests
         Collision two = new Collision { contacts = new[] { one.contacts[0], new ContactPoint { otherCollider = floor } } };
         MonoBehaviour caller = Play.Get<PlayerStats>("Player");
         Time.time = 65.25f;
-        string log = Capture(() =>
+        string log = Play.Printed(() =>
         {
             BugSlayer.Slay("go"); BugSlayer.Slay("go", caller);
             BugSlayer.Slay(none); BugSlayer.Slay(one); BugSlayer.Slay(two);
