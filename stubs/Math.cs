@@ -129,38 +129,13 @@ namespace UnityEngine
             return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
         }
 
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            if (vector.sqrMagnitude > maxLength * maxLength)
-            {
-                return vector.normalized * maxLength;
-            }
-            return vector;
-        }
-
+        // Without a speed limit, each axis is damped on its own.
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        }
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float k = omega * deltaTime;
-            float decay = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-            Vector3 goal = target;
-            Vector3 change = ClampMagnitude(current - target, maxSpeed * smoothTime);
-            target = current - change;
-            Vector3 temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * decay;
-            Vector3 output = target + (change + temp) * decay;
-            if (Dot(goal - current, output - goal) > 0f)
-            {
-                output = goal;
-                currentVelocity = zero;
-            }
-            return output;
+            return new Vector3(
+                Mathf.SmoothDamp(current.x, target.x, ref currentVelocity.x, smoothTime, Mathf.Infinity, Time.deltaTime),
+                Mathf.SmoothDamp(current.y, target.y, ref currentVelocity.y, smoothTime, Mathf.Infinity, Time.deltaTime),
+                Mathf.SmoothDamp(current.z, target.z, ref currentVelocity.z, smoothTime, Mathf.Infinity, Time.deltaTime));
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
