@@ -155,10 +155,7 @@ public static class Level
     {
         GameObject player = Obj("Player", null, 0f, 0f, 0f);
         player.tag = "Player";
-        CharacterController cc = player.AddComponent<CharacterController>();
-        cc.radius = 0.4f;
-        cc.height = 1.8f;
-        cc.center = new Vector3(0f, 0.9f, 0f);
+        CharacterController cc = Controller(player, 0.4f, 1.8f);
         player.AddComponent<Rigidbody>().isKinematic = true;
         player.AddComponent<AudioSource>();
         PlayerMovement pm = player.AddComponent<PlayerMovement>();
@@ -234,10 +231,7 @@ public static class Level
         GameObject gnome = Obj(name, null, x, 0f, z);
         gnome.tag = "Enemy";
         gnome.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
-        CharacterController cc = gnome.AddComponent<CharacterController>();
-        cc.radius = 0.35f;
-        cc.height = 1.2f;
-        cc.center = new Vector3(0f, 0.6f, 0f);
+        Controller(gnome, 0.35f, 1.2f);
         gnome.AddComponent<Rigidbody>().isKinematic = true;
         gnome.AddComponent<AudioSource>();
         GnomeBehaviour gb = gnome.AddComponent<GnomeBehaviour>();
@@ -272,10 +266,7 @@ public static class Level
     private static void BuildPlaceholder()
     {
         GameObject ph = Obj("Placeholder", null, 15f, 0f, 50f);
-        CharacterController cc = ph.AddComponent<CharacterController>();
-        cc.radius = 0.35f;
-        cc.height = 1.2f;
-        cc.center = new Vector3(0f, 0.6f, 0f);
+        CharacterController cc = Controller(ph, 0.35f, 1.2f);
         ph.AddComponent<Rigidbody>().isKinematic = true;
         ph.AddComponent<MeshRenderer>().sharedMaterial = Mat("gnome");
         ph.AddComponent<Animator>();
@@ -298,6 +289,16 @@ public static class Level
         item.AddComponent<Rigidbody>();
         Box(item, Vector3.zero, new Vector3(0.1f, 0.1f, 0.4f), false);
         return item.transform;
+    }
+
+    // A character controller standing on the object's position.
+    private static CharacterController Controller(GameObject go, float radius, float height)
+    {
+        CharacterController cc = go.AddComponent<CharacterController>();
+        cc.radius = radius;
+        cc.height = height;
+        cc.center = new Vector3(0f, height / 2f, 0f);
+        return cc;
     }
 
     // A ragdoll limb: asleep, its collider off until death turns the ragdoll on.
