@@ -223,7 +223,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken;
         internal bool started;
 
         public Coroutine StartCoroutine(IEnumerator routine)
