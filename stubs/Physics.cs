@@ -86,7 +86,8 @@ namespace UnityEngine
             return new Bounds(center, new Vector3(radius * 2f, height, radius * 2f));
         }
 
-        // Moves along each axis in turn until a solid collider outside its own hierarchy blocks it.
+        // Moves along each axis in turn until a solid collider outside its own hierarchy, anywhere
+        // along the step, blocks it.
         public CollisionFlags Move(Vector3 motion)
         {
             collisionFlags = CollisionFlags.None;
@@ -103,7 +104,9 @@ namespace UnityEngine
                 Bounds box = bounds;
                 Vector3 shift = Vector3.zero;
                 shift[axis] = step;
-                Bounds moved = new Bounds(box.center + shift, box.size);
+                Bounds moved = box;
+                moved.Encapsulate(box.min + shift);
+                moved.Encapsulate(box.max + shift);
                 float allowed = step;
                 foreach (Collider other in Physics.Colliders())
                 {

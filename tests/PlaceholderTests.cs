@@ -23,10 +23,12 @@ public class PlaceholderTests
         Play.Level();
         PlaceholderAI ai = Play.Get<PlaceholderAI>("Placeholder");
         Transform player = Play.Find("Player").transform;
-        // Straight ahead but out of its 5-unit range, the player is not chased.
+        // Straight ahead but out of its 5-unit range, the player is not chased; after 15 s it
+        // still stands on the floor.
         player.position = new Vector3(15, 0, 59);
-        Play.Frames(240);
-        Assert.InRange(Vector3.Distance(ai.transform.position, new Vector3(15, 0, 50)), 0.3f, 3f);
+        Play.Frames(900);
+        Assert.InRange(Vector3.Distance(ai.transform.position, new Vector3(15, 0, 50)), 0.3f, 4f);
+        Assert.InRange(ai.transform.position.y, -0.01f, 0.01f);
         Assert.True(ai.running <= 0.4f);
         // In range, 40 degrees off its heading: it turns to the player and runs at it.
         player.position = ai.transform.position + Quaternion.Euler(0, 40, 0) * ai.transform.forward * 4.5f;
