@@ -122,7 +122,9 @@ public static class Level
 
         GameObject final = Obj("FinalArea", null, 0f, 0f, 95f);
         Box(final, new Vector3(0f, 2.5f, 0f), new Vector3(40f, 5f, 10f), true);
-        final.AddComponent<AudioSource>().clip = Clip("waterfall", 30f);
+        AudioSource waterfall = final.AddComponent<AudioSource>();
+        waterfall.clip = Clip("waterfall", 30f);
+        waterfall.loop = true;
         FinalAreaAtmosphere faa = final.AddComponent<FinalAreaAtmosphere>();
         faa.water = water.transform;
         faa.background = background.transform;

@@ -62,7 +62,7 @@ public class AtmosphereTests
     }
 
     [Fact]
-    public void FinalAreaFollowsDistanceAndShowsSceneryInside()
+    public void FinalAreaPlaysItsWaterfallFollowsDistanceAndShowsSceneryInside()
     {
         Play.Level();
         GlobalFog fog = Play.Get<GlobalFog>("Main Camera");
@@ -80,6 +80,9 @@ public class AtmosphereTests
         Assert.False(Play.Get<MeshRenderer>("Water").enabled);
         Assert.False(Play.Get<MeshRenderer>("Background").enabled);
         Assert.Equal(0f, Play.Get<SunShafts>("Main Camera").sunShaftIntensity);
+        // The waterfall has played since the level started, and loops past its 30 s clip.
+        Play.Frames(1860);
+        Assert.True(sound.isPlaying);
     }
 
     [Fact]
