@@ -165,6 +165,7 @@ public static class Level
         pm.backwardSpeed = -3f;
         pm.strafeSpeed = 4f;
         pm.dodgeSpeed = 8f;
+        pm.minimumJumpPower = 5f;
         pm.controller = cc;
         pm.dodgeSound = Clip("dodge", 0.5f);
         PlayerStats ps = player.AddComponent<PlayerStats>();

@@ -20,8 +20,14 @@ public class PlayerTests
         Play.Frames(60);
         Input.SetAxis("Mouse X", 0);
         Assert.Equal(90f, p.eulerAngles.y, 0);
-        float tapped = Jump(p, false), held = Jump(p, true);
-        Assert.True(tapped > 0.03f && held > tapped, tapped + " " + held);
+        // A tapped jump rises above 0.5 and lands after more than half a second with the landing
+        // state; a held one rises higher.
+        float tapped = Jump(p, false);
+        Play.Frames(1);
+        Assert.True(Play.Field<float>(move, "landingTimer") > 0f);
+        float held = Jump(p, true);
+        Assert.True(tapped > 0.5f && held > tapped, tapped + " " + held);
+        Play.Frames(1);
         Assert.True(move.GetIsGrounded() && p.position.y < 0.001f);
         // A back dodge along the curve, with the player facing +x.
         Vector3 start = p.position;
@@ -216,17 +222,17 @@ public class PlayerTests
         return moved;
     }
 
-    // The highest the player gets in a jump, the button tapped or held.
+    // The highest the player gets in a jump, the button tapped or held, once it is back down.
     private static float Jump(Transform p, bool hold)
     {
         float top = 0;
         Input.SetButton("Jump", true);
-        for (int i = 0; i < 60; i++)
+        do
         {
             Play.Frames(1);
             Input.SetButton("Jump", hold);
             top = Mathf.Max(top, p.position.y);
-        }
+        } while (p.position.y > 0.001f);
         Input.SetButton("Jump", false);
         return top;
     }

@@ -38,6 +38,8 @@ public class SceneryTests
             Input.SetButton("Jump", true);
             anim.SetFloat("playsound", 1);
             Play.Frames(1);
+            Input.SetButton("Jump", false);
+            Play.Frames(60);
             // Standing in Gnome1's swing, then falling below the world floor.
             MovePlayer(-6, 0, 26.6f);
             Play.Find("Gnome1").GetComponentInChildren<Animator>().SetFloat("damaging", 1);
