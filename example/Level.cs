@@ -248,9 +248,6 @@ public static class Level
         // The bodies' boxes touch at 0.75 to 1.1 apart, so the attack range reaches past that.
         ai.fightDistanceMin = 1.3f;
         ai.fightDistanceMax = 2.5f;
-        // Walking faster than the stuck check's 0.5 units a second, so a walk is not taken for stuck.
-        ai.walkSpeedMin = 0.6f;
-        ai.walkSpeedMax = 0.8f;
 
         GameObject model = Obj("Model", gnome, 0f, 0f, 0f);
         model.AddComponent<Animator>();

@@ -1,11 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// The gnome's body, on its root beside GnomeAI: moves it by running and verticalSpeed, tells
-/// GnomeAI when the player comes into or goes out of sight, and takes shield hits and death.
+/// The gnome's body, on its root beside GnomeAI: moves it by running times speed and by
+/// verticalSpeed, tells GnomeAI when the player comes into or goes out of sight, and takes shield
+/// hits and death.
 /// </summary>
 public class GnomeBehaviour : MonoBehaviour {
 	public bool isDead = false;
+	public float speed = 4.0f;
 	public float running = 0f; // Forward speed, negative for backwards
 	public float verticalSpeed = 0f;
 	public float perceptionRange = 10f;
@@ -34,7 +36,7 @@ public class GnomeBehaviour : MonoBehaviour {
 			// Gravity builds up every frame; landing drops the fall speed but keeps a jump's
 			// upward speed.
 			verticalSpeed -= Convenience.gravity * Time.deltaTime;
-			controller.Move((transform.forward * running + Vector3.up * verticalSpeed) * Time.deltaTime);
+			controller.Move((transform.forward * running * speed + Vector3.up * verticalSpeed) * Time.deltaTime);
 			if (controller.isGrounded && verticalSpeed < 0f)
 				verticalSpeed = 0f;
 

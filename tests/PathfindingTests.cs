@@ -6,23 +6,20 @@ using Xunit;
 public class PathfindingTests
 {
     [Fact]
-    public void AfterItsFirstSecondAGnomeJoinsTheNetworkWalksToAWaitHerePointIdlesAndWalksOn()
+    public void AfterItsFirstSecondAGnomeWalksToItsFirstWaypointIdlesAndWalksOnToItsCampNeverStuck()
     {
         Play.Level();
         GnomeAI ai = Play.Get<GnomeAI>("Gnome1");
         GnomeBehaviour body = ai.GetComponent<GnomeBehaviour>();
-        // Gnome1 stands by WP4, with the other WaitHere points moved 0.8 ahead of it.
-        ai.transform.position = new Vector3(0, 0, 31.55f);
-        Vector3 waitHere = new Vector3(0, 0, 30.75f);
-        Play.Find("WP2").transform.position = Play.Find("WP3").transform.position = waitHere;
+        Vector3 wp2 = Play.Find("WP2").transform.position, wp3 = Play.Find("WP3").transform.position;
         Play.Frames(55);
         Assert.Equal(GnomeAIState.Idle, ai.GetState());
         Assert.Equal(0, body.running);
-        Assert.True(Until(() => ai.GetState() == GnomeAIState.FollowingWaypoints && body.running > 0
-            && Play.Field<List<Vector3>>(ai, "waypoints").Contains(waitHere), 240));
-        Assert.True(Until(() => ai.GetState() == GnomeAIState.Idle && body.running == 0
-            && Vector3.Distance(ai.transform.position, waitHere) <= 0.5f, 120));
+        // At GnomeAI's own walk speeds: to WP2, a WaitHere point, then by WP1 on to WP3.
+        Assert.True(Until(() => ai.GetState() == GnomeAIState.Idle && Vector3.Distance(ai.transform.position, wp2) <= 0.5f, 300));
         Assert.True(Until(() => ai.GetState() == GnomeAIState.FollowingWaypoints && body.running > 0, 240));
+        Assert.True(Until(() => ai.GetState() == GnomeAIState.Idle && Vector3.Distance(ai.transform.position, wp3) <= 0.5f, 1200));
+        Assert.Equal(0, Play.Field<int>(ai, "stuckEventCount"));
     }
 
     [Fact]
@@ -38,7 +35,7 @@ public class PathfindingTests
         Assert.Equal(GnomeAIState.Fighting, ai.GetState());
         // The player goes out of range near WP3; the cave, lowered, walls the gnome off from WP2.
         player.position = new Vector3(6, 0, 22);
-        Play.Find("Cave").transform.position = new Vector3(-6, -4.5f, 19);
+        Play.Find("Cave").transform.position = new Vector3(-6, -4.5f, 18);
         Play.Frames(2);
         Assert.Equal(GnomeAIState.RunningToPlayer, ai.GetState());
         List<Vector3> path = Play.Field<List<Vector3>>(ai, "waypoints");
