@@ -107,7 +107,7 @@ public class CameraControl : MonoBehaviour
                     temp = string.Empty;
             }
             Debug.Log("Saving screenshot 'screenshot_" + Convenience.GetDate() + "_" + temp + i + ".png'.");
-            Application.CaptureScreenshot("screenshot_" + Convenience.GetDate() + "_" + temp + i + ".png");
+            Application.CaptureScreenshot(Application.dataPath + "/screenshot_" + Convenience.GetDate() + "_" + temp + i + ".png");
         }
     }
 

@@ -56,12 +56,13 @@ public class CameraFollow : MonoBehaviour
                 // that tag must exist.
                 transform.position = Vector3.SmoothDamp(transform.position, GameObject.FindGameObjectWithTag("Player Root").transform.position, ref movementVector, 0.15f);
             }
-            // Local y-axis rotation
-            transform.rotation = Quaternion.Euler(new Vector3(
-                transform.eulerAngles.x,
-                Mathf.SmoothDampAngle(transform.eulerAngles.y, player.eulerAngles.y, ref yTurnVelocity, 0.1f, maxTurnAngle),
-                transform.eulerAngles.z)
-                );
+            // Local y-axis rotation, but for the end cutscene's look
+            if (!Convenience.GetIsGameEnding())
+                transform.rotation = Quaternion.Euler(new Vector3(
+                    transform.eulerAngles.x,
+                    Mathf.SmoothDampAngle(transform.eulerAngles.y, player.eulerAngles.y, ref yTurnVelocity, 0.1f, maxTurnAngle),
+                    transform.eulerAngles.z)
+                    );
 
         }
     }

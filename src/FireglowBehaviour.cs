@@ -29,15 +29,15 @@ public class FireGlowBehaviour : MonoBehaviour {
 		if(!Convenience.GameIsPaused()) {
 
 			// The Lerp input is the fractional part of time times frequency, so the angle sweeps 0
-			// to 2π once per cycle; the sine is added to the current value each frame rather than
-			// setting it.
-			light.intensity += intensityPulseAmount * (Mathf.Sin(Mathf.Lerp(0f, Mathf.PI * 2f, Time.time * intensityPulseFrequency - Mathf.Floor(Time.time * intensityPulseFrequency))) * 2);
-			light.range += rangePulseAmount * (Mathf.Sin(Mathf.Lerp(0f, Mathf.PI * 2f, Time.time * rangePulseFrequency - Mathf.Floor(Time.time * rangePulseFrequency))) * 2);
+			// to 2π once per cycle; the sine times deltaTime is added to the current value, so it
+			// swings around where it started at any frame rate.
+			light.intensity += intensityPulseAmount * (Mathf.Sin(Mathf.Lerp(0f, Mathf.PI * 2f, Time.time * intensityPulseFrequency - Mathf.Floor(Time.time * intensityPulseFrequency))) * 2 * Time.deltaTime);
+			light.range += rangePulseAmount * (Mathf.Sin(Mathf.Lerp(0f, Mathf.PI * 2f, Time.time * rangePulseFrequency - Mathf.Floor(Time.time * rangePulseFrequency))) * 2 * Time.deltaTime);
 
 			transform.position += new Vector3(
-				randomPositionVariance.x * Mathf.Sin(Mathf.Lerp(0f, Mathf.PI * 2f, Time.time * flickerSpeeds.x - Mathf.Floor(Time.time * flickerSpeeds.x))) * 2,
-				randomPositionVariance.y * Mathf.Sin(Mathf.Lerp(0f, Mathf.PI * 2f, Time.time * flickerSpeeds.y - Mathf.Floor(Time.time * flickerSpeeds.y))) * 2,
-				randomPositionVariance.z * Mathf.Sin(Mathf.Lerp(0f, Mathf.PI * 2f, Time.time * flickerSpeeds.z - Mathf.Floor(Time.time * flickerSpeeds.z))) * 2);
+				randomPositionVariance.x * Mathf.Sin(Mathf.Lerp(0f, Mathf.PI * 2f, Time.time * flickerSpeeds.x - Mathf.Floor(Time.time * flickerSpeeds.x))) * 2 * Time.deltaTime,
+				randomPositionVariance.y * Mathf.Sin(Mathf.Lerp(0f, Mathf.PI * 2f, Time.time * flickerSpeeds.y - Mathf.Floor(Time.time * flickerSpeeds.y))) * 2 * Time.deltaTime,
+				randomPositionVariance.z * Mathf.Sin(Mathf.Lerp(0f, Mathf.PI * 2f, Time.time * flickerSpeeds.z - Mathf.Floor(Time.time * flickerSpeeds.z))) * 2 * Time.deltaTime);
 
 		}
 	}

@@ -130,6 +130,8 @@ public class PlaceholderAI : MonoBehaviour
 				if (controller.isGrounded)
 				{
 					lastGroundedPos = transform.position;
+					// On the ground the fall starts again from rest.
+					currentYSpeed = 0.0f;
 
 					// Vector3.zero marks an unset spawn, so the first grounded position becomes
 					// the spawn point.
@@ -162,8 +164,8 @@ public class PlaceholderAI : MonoBehaviour
 					OnPlayerLost();
 				}
 
-				// Gravity builds up every frame, grounded or not. The vertical move is scaled by
-				// 1.25, and upward speed is zeroed on hitting a ceiling.
+				// Gravity builds up every frame from the last grounded one. The vertical move is
+				// scaled by 1.25, and upward speed is zeroed on hitting a ceiling.
 				currentYSpeed -= (Convenience.gravity * Time.deltaTime);
 				controller.Move(Vector3.up * currentYSpeed * Time.deltaTime * 1.25f);
 

@@ -81,7 +81,7 @@ public class PlayerCombat : MonoBehaviour
 			}
 
 			// soundPlaying latches so each rise of "playsound" gives one sound. It is re-armed
-			// once the value drops below 0.1.
+			// once the value is back at 0.
 			if (!soundPlaying && anim.GetFloat("playsound") > 0.0f)
 			{
 				mechBlade.audio.clip = sounds[Random.Range(0, sounds.Length)];
@@ -91,7 +91,7 @@ public class PlayerCombat : MonoBehaviour
 				soundPlaying = true;
 			}
 
-			if (anim.GetFloat("playsound") < 0.1f)
+			if (anim.GetFloat("playsound") <= 0.0f)
 			{
 				soundPlaying = false;
 			}

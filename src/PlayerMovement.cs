@@ -119,7 +119,7 @@ public class PlayerMovement : MonoBehaviour
                         landingTimer = Mathf.Max(landingTimer - Time.deltaTime, 0);
 
                     // Handle turning based on mouse X-axis movement
-                    currentMouseSpeed = Mathf.Sign(Input.GetAxis("Mouse X")) * (Mathf.Clamp(Mathf.Abs(Input.GetAxis("Mouse X") / 500f), minimumMouseMovement, maximumMouseMovement + minimumMouseMovement) - minimumMouseMovement);
+                    currentMouseSpeed = Mathf.Sign(Input.GetAxis("Mouse X")) * (Mathf.Clamp(Mathf.Abs(Input.GetAxis("Mouse X") / Time.deltaTime), minimumMouseMovement, maximumMouseMovement + minimumMouseMovement) - minimumMouseMovement);
                     // Scales the turn by 1920 over the screen width, so at 960 pixels wide the
                     // same mouse reading turns twice as far as at 1920.
                     currentMouseSpeed *= Convenience.GetMouseSensitivityMultiplier() * (1920f / Screen.width);

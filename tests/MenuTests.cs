@@ -91,14 +91,19 @@ public class MenuTests
         {
             Transform player = Play.Find("Player").transform;
             CrossFader music = Play.Get<CrossFader>("Track3");
+            Transform anchor = Play.Find("CameraAnchor").transform;
             player.position = new Vector3(0, 0, 97);
             Input.SetAxis("Vertical", 1);
+            Input.SetAxis("Horizontal", 1);
             Play.Frames(40);
-            Input.SetAxis("Vertical", 0);
+            Input.Reset();
             Assert.True(Play.Get<MasterController>("Game").endCutScene);
             float z = player.position.z;
             Play.Frames(120);
             Assert.True(player.position.z > z + 5);
+            // The camera stays where the player crossed and looks at the player running on.
+            Vector3 look = player.position + anchor.GetComponent<CameraFollow>().positionFix - anchor.position;
+            Assert.InRange(Mathf.DeltaAngle(anchor.eulerAngles.y, Quaternion.LookRotation(look).eulerAngles.y), -0.05f, 0.05f);
             Assert.True(music.volumeMultiplier < 0.9f);
             Assert.Equal(1f, Fade().b);
             Assert.InRange(Fade().a, 0.1f, 0.3f);

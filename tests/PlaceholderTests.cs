@@ -45,10 +45,15 @@ public class PlaceholderTests
             Assert.Null(item.parent);
             Assert.Null(item.GetComponent<FixedJoint>());
         }
-        // Rebuilt and put past the floor's edge, it falls and is gone below the world floor.
+        // Rebuilt, after 10 s on the floor and put past its edge, it falls from rest and is gone
+        // below the world floor.
         Play.Level();
-        Play.Find("Placeholder").transform.position = new Vector3(25, 0, 50);
-        Play.Frames(60);
+        Play.Frames(600);
+        Transform body = Play.Find("Placeholder").transform;
+        body.position = new Vector3(25, 0, 50);
+        Play.Frames(10);
+        Assert.InRange(body.position.y, -0.5f, -0.1f);
+        Play.Frames(50);
         Assert.Null(Play.Find("Placeholder"));
     }
 }

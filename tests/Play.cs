@@ -12,6 +12,8 @@ static class Play
         Directory.CreateDirectory(Application.dataPath);
         SaveLoad.currentFilePath = Application.dataPath + "/SaveGame.sav";
         UnityEngine.Random.seed = 1;
+        // The game's clock starts again, so that no test's timing rests on those run before it.
+        Time.time = 0f;
         Input.Reset();
         Host.hasQuit = false;
         global::Level.Build();

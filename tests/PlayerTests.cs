@@ -16,7 +16,7 @@ public class PlayerTests
         Assert.Equal(3f, Hold("Vertical", 1, p).z, 1);
         Assert.Equal(-1.5f, Hold("Vertical", -1, p).z, 1);
         Assert.Equal(2f, Hold("Horizontal", 1, p).x, 1);
-        Input.SetAxis("Mouse X", 14500);
+        Input.SetAxis("Mouse X", 0.48333f);
         Play.Frames(60);
         Input.SetAxis("Mouse X", 0);
         Assert.Equal(90f, p.eulerAngles.y, 0);
@@ -67,7 +67,7 @@ public class PlayerTests
         Play.Frames(1);
         Assert.InRange(cam.localPosition.z, -1.9f, -0.5f);
         Input.SetAxis("Vertical", 1);
-        Input.SetAxis("Mouse X", 14500);
+        Input.SetAxis("Mouse X", 0.48333f);
         Play.Frames(60);
         Input.SetAxis("Vertical", 0);
         Input.SetAxis("Mouse X", 0);

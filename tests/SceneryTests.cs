@@ -36,7 +36,8 @@ public class SceneryTests
             MovePlayer(0, 0, 55);
             Assert.False(Play.Field<bool>(foot, "stoneFloor"));
             Input.SetButton("Jump", true);
-            anim.SetFloat("playsound", 1);
+            // A playsound curve that stays low gives one swing and one attack line.
+            anim.SetFloat("playsound", 0.05f);
             Play.Frames(1);
             Input.SetButton("Jump", false);
             Play.Frames(60);
@@ -50,6 +51,8 @@ public class SceneryTests
         Assert.Contains("FootRight plays step_stone", log);
         foreach (string voice in new[] { "jump", "attack", "hit", "death" })
             Assert.Contains("Voice plays player_" + voice, log);
+        Assert.Single(log.Split('\n'), line => line.Contains("player_attack"));
+        Assert.Single(log.Split('\n'), line => line.Contains("blade_swing"));
     }
 
     [Fact]
@@ -70,20 +73,23 @@ public class SceneryTests
         Vector3 fireStart = fire.transform.position;
         Transform lamp = Play.Find("Lamp").transform;
         List<float[]> s = new List<float[]>();
-        for (int i = 0; i < 59; i++)
+        // Three seconds at a frame rate that changes between 60 and 30.
+        for (int i = 0; i < 120; i++)
         {
-            Play.Frames(1);
+            Host.Step(i % 2 == 0 ? 1f / 60f : 1f / 30f);
             s.Add(new[] { fire.intensity, fire.range, (fire.transform.position - fireStart).magnitude, (lamp.localRotation * Vector3.up - Vector3.up).magnitude });
         }
-        Assert.True(s.Max(v => v[0]) - s.Min(v => v[0]) > 0.1f);
-        Assert.True(s.Max(v => v[1]) - s.Min(v => v[1]) > 0.1f);
+        // The fire's intensity, range and place swing a little around their starts, never away.
+        Assert.All(s, v => Assert.True(Math.Abs(v[0] - 1) < 0.05f && Math.Abs(v[1] - 10) < 0.1f && v[2] < 0.25f));
+        Assert.True(s.Max(v => v[0]) - s.Min(v => v[0]) > 0.01f && s.Max(v => v[1]) - s.Min(v => v[1]) > 0.01f);
         Assert.True(s.Max(v => v[2]) > 0f);
         // The lamp sways up to shakeAmount (1 radian) from its start and never builds up: the
         // chord of its up vector stays within 2 sin(15) to 2 sin(28.7) degrees.
         Assert.InRange(s.Max(v => v[3]), 0.517f, 0.961f);
         Vector2 offset = Play.Get<MeshRenderer>("Water").material.mainTextureOffset;
-        Assert.Equal(0.05f, offset.x, 4);
-        Assert.Equal(0.02f, offset.y, 4);
+        // The water scrolls for three seconds and a frame.
+        Assert.Equal(0.05f * 181 / 60, offset.x, 4);
+        Assert.Equal(0.02f * 181 / 60, offset.y, 4);
     }
 
     [Fact]
