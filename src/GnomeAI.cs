@@ -89,12 +89,17 @@ public class GnomeAI : MonoBehaviour
 
 				float heightTolerance = 0.1f;
 				Waypoint target = null;
+				List<Waypoint> stuckOn = blockedWaypoints;
 				// Each pass widens the height band by 0.2 (0.1, 0.3, 0.5, ...) until at least one
 				// waypoint survives the filter; with no waypoints in the network this never ends.
 				while(target == null)
 				{
 						//search for waypoints of wrong height and set heightTolerance so that as less as possible waypoints are taken out
 						blockedWaypoints = pathfinding.GetWaypointsOfWrongHeight(this.transform.position.y, heightTolerance);
+						// The waypoints it got stuck on stay blocked, unless no other is left.
+						if(blockedWaypoints.Count == 0 && pathfinding.FindClosestWaypoint(this.transform.position, stuckOn) == null)
+								stuckOn.Clear();
+						blockedWaypoints.AddRange(stuckOn);
 						target = pathfinding.FindClosestWaypoint(this.transform.position, blockedWaypoints);
 						heightTolerance += 0.2f;
 				}
@@ -239,9 +244,10 @@ public class GnomeAI : MonoBehaviour
 						Vector3 rayPosition = this.transform.position + this.transform.up;
 						Ray attackRay = new Ray(rayPosition, rayDirection);
 						RaycastHit hit;
-						// Hits are handled only for gnome roots that are not following waypoints;
-						// anything else is ignored in OnGnomeBlocked.
-						if (Physics.Raycast (attackRay, out hit, rayLength, LayerMask.NameToLayer("IgnoreRaycast")))
+						// The ray passes through the Ignore Raycast layer. Hits are handled only for
+						// gnome roots that are not following waypoints; anything else is ignored in
+						// OnGnomeBlocked.
+						if (Physics.Raycast (attackRay, out hit, rayLength, ~(1 << LayerMask.NameToLayer("Ignore Raycast"))))
 						{	
 								OnGnomeBlocked(hit.collider.gameObject);
 						}

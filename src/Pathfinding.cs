@@ -90,11 +90,10 @@ public class Pathfinding : MonoBehaviour
 						}
 				}
 				
-				if(!fastestWay)
+				if(!fastestWay && allPossibleWays.Count > 0)
 				{
 						// Without fastestWay one WaitHere target is picked at random and only
-						// paths ending there are kept; with no other WaitHere points the range is
-						// empty and this index fails.
+						// paths ending there are kept; if none reaches it, all are kept.
 						Waypoint randomTarget = possibleWaypoints[Random.Range(0, possibleWaypoints.Count)];
 						List<Path> toRemove = new List<Path>{};
 						foreach(Path p in allPossibleWays)
@@ -102,14 +101,17 @@ public class Pathfinding : MonoBehaviour
 								if(p.waypoints[p.waypoints.Count - 1] != randomTarget)
 										toRemove.Add(p);
 						}
-						foreach(Path p in toRemove)
-						{
-								allPossibleWays.Remove(p);
-						}
+						if(toRemove.Count < allPossibleWays.Count)
+								foreach(Path p in toRemove)
+								{
+										allPossibleWays.Remove(p);
+								}
 				}
 				
-				// If no path reaches the target, resultPath is null and the next line throws.
+				// With no way to a waypoint of the type the path is empty.
 				Path resultPath = ShortestPathOfList(allPossibleWays);
+				if(resultPath == null)
+						return new Path();
 				// The start waypoint is where the gnome already is, so it is removed from the
 				// path.
 				resultPath.RemoveFirstWaypoint();

@@ -41,9 +41,24 @@ public class PathfindingTests
         List<Vector3> path = Play.Field<List<Vector3>>(ai, "waypoints");
         Assert.Equal(Play.Find("WP3").transform.position, path[path.Count - 1]);
         Assert.True(ai.GetComponent<GnomeBehaviour>().running >= ai.runSpeedMin);
+        // Stuck on its way to WP2, it searches the next closest, WP4.
         Play.Frames(150);
         Assert.Equal(GnomeAIState.SearchingWaypoint, ai.GetState());
-        Assert.Single(Play.Field<List<Vector3>>(ai, "waypoints"));
+        Assert.Equal(new[] { Play.Find("WP4").transform.position }, Play.Field<List<Vector3>>(ai, "waypoints"));
+    }
+
+    // The player, on the Ignore Raycast layer, does not hide the gnome behind it.
+    [Fact]
+    public void AGnomeOnItsWayJumpsWhenAGnomeNotOnItsWayStandsInFrontOfIt()
+    {
+        Play.Level();
+        Play.Get<Pathfinding>("Pathfinding").debugDontSeePlayer = true;
+        GnomeAI ai = Play.Get<GnomeAI>("Gnome1"), other = Play.Get<GnomeAI>("Gnome2");
+        Assert.True(Until(() => ai.GetState() == GnomeAIState.FollowingWaypoints && other.GetState() == GnomeAIState.Idle, 1200));
+        Play.Find("Player").transform.position = ai.transform.position + ai.transform.forward * 0.6f;
+        Play.Find("Gnome2").transform.position = ai.transform.position + ai.transform.forward * 1.2f;
+        Play.Frames(5);
+        Assert.True(ai.transform.position.y > 0.1f);
     }
 
     [Fact]
@@ -59,6 +74,13 @@ public class PathfindingTests
         Path toWait = pf.PathToWaypointOfType(wp4, WaypointType.WaitHere);
         Assert.Single(toWait.waypoints);
         Assert.Contains(toWait.waypoints[0], new[] { wp2, wp3 });
+        // A WaitHere point that no way reaches is passed over; with no other, the path is empty.
+        foreach (Waypoint w in new[] { wp1, wp2, wp4 })
+            w.connectedWaypoints.Remove(wp3);
+        for (int i = 0; i < 10; i++)
+            Assert.Equal(new[] { wp2 }, pf.PathToWaypointOfType(wp4, WaypointType.WaitHere).waypoints);
+        wp2.type = WaypointType.Normal;
+        Assert.Empty(pf.PathToWaypointOfType(wp4, WaypointType.WaitHere).waypoints);
         Vector3 nearWp2 = new Vector3(-5, 0, 23);
         Assert.Equal(wp2, pf.FindClosestWaypoint(nearWp2));
         Assert.Equal(wp4, pf.FindClosestWaypoint(nearWp2, new List<Waypoint> { wp2 }));
