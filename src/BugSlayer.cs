@@ -28,7 +28,7 @@ public class BugSlayer
             collisionReport += " " + collision.contacts[0].otherCollider.name + ".";
         else
         {
-            collisionReport += " " + collision.contacts.Length + "objects: " + collision.contacts[0].otherCollider.name;
+            collisionReport += " " + collision.contacts.Length + " objects: " + collision.contacts[0].otherCollider.name;
             for (int i = 1; i < collision.contacts.Length; i++)
                 collisionReport += "; " + collision.contacts[i].otherCollider.name;
             collisionReport += ".";

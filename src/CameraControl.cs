@@ -25,7 +25,8 @@ public class CameraControl : MonoBehaviour
     void Start()
     {
         cameraAnchor = transform.parent;
-        cameraAngle = cameraAnchor.transform.localEulerAngles.x;
+        // Read as -180 to 180, so a slightly raised anchor is not taken as a pitch near 360.
+        cameraAngle = Mathf.DeltaAngle(0f, cameraAnchor.transform.localEulerAngles.x);
         // truePosition is the wanted position before wall clipping; localPosition holds the
         // clipped one.
         truePosition = transform.localPosition;

@@ -174,8 +174,8 @@ public class Convenience
     /// <returns>Formatted time: h:m:s.ms.</returns>
     public static string GetFormattedTime()
     {
-        int miliseconds = (int)Mathf.Round((Time.time - Mathf.Floor(Time.time)) * 1000);
-        int seconds = (int)Mathf.Floor(Time.time);
+        int miliseconds = (int)Mathf.Round(Time.time * 1000) % 1000;
+        int seconds = (int)Mathf.Round(Time.time * 1000) / 1000;
         // Example: Time.time 3725.25 gives 62 minutes and 5 seconds, then 1 hour and 2 minutes, so
         // "01:02:05.250".
         int minutes = (seconds - seconds % 60) / 60;
@@ -235,7 +235,7 @@ public class Convenience
 
     /// <summary>
     /// Lists one name per contact point, so a collider touching at several points appears several
-    /// times. Three contacts give "Colliding with 3objects: A; B; C."
+    /// times. Three contacts give "Colliding with 3 objects: A; B; C."
     /// </summary>
     public static void BugSlayer(Collision collision)
     {
@@ -246,7 +246,7 @@ public class Convenience
             collisionReport += " " + collision.contacts[0].otherCollider.name + ".";
         else
         {
-            collisionReport += " " + collision.contacts.Length + "objects: " + collision.contacts[0].otherCollider.name;
+            collisionReport += " " + collision.contacts.Length + " objects: " + collision.contacts[0].otherCollider.name;
             for (int i = 1; i < collision.contacts.Length; i++)
                 collisionReport += "; " + collision.contacts[i].otherCollider.name;
             collisionReport += ".";

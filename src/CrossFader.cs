@@ -60,9 +60,9 @@ public class CrossFader : MonoBehaviour
 
         if ((inactiveSource.time / inactiveSource.clip.length) > 0.90f)
         {
-            // The drop is in seconds divided by 10% of the length. With 100 s and a maximum of
-            // 0.5, the volume is 0.5 at 90 s and 0 by 95 s.
-            inactiveSource.volume = maximumVolume - (((inactiveSource.time - (inactiveSource.clip.length*0.90f))) / (inactiveSource.clip.length * 0.10f));
+            // The drop is the maximum times the seconds past 90% over 10% of the length. With
+            // 100 s and a maximum of 0.5, the volume is 0.5 at 90 s, 0.25 at 95 s and 0 at the end.
+            inactiveSource.volume = maximumVolume - maximumVolume * (((inactiveSource.time - (inactiveSource.clip.length*0.90f))) / (inactiveSource.clip.length * 0.10f));
         }
         else
         {

@@ -29,9 +29,10 @@ public class Waypoint : MonoBehaviour
 						{		
 								//calculate a horizontal line
 								Vector3 difference = wp.transform.position - this.transform.position;
-								// Swapping x and z gives a horizontal offset so that a two-way
-								// link draws two parallel lines instead of one overlapping line.
-								Vector3 line = new Vector3(difference.z, 0f, difference.x);
+								// Swapping x and z and negating one gives a perpendicular horizontal
+								// offset, so that a two-way link draws two parallel lines instead of
+								// one overlapping line.
+								Vector3 line = new Vector3(difference.z, 0f, -difference.x);
 								line.Normalize();
 								line *= lineWidth;
 

@@ -111,7 +111,7 @@ public class SceneryTests
             Convenience.BugSlayer(none); Convenience.BugSlayer(one); Convenience.BugSlayer(two);
         });
         string lines = "00:01:05.250: go\n00:01:05.250: Player (PlayerStats): go\n00:01:05.250: Colliding with nothing.\n"
-            + "00:01:05.250: Colliding with Door.\n00:01:05.250: Colliding with 2objects: Door; Floor.\n";
+            + "00:01:05.250: Colliding with Door.\n00:01:05.250: Colliding with 2 objects: Door; Floor.\n";
         Assert.Equal(lines + lines, log.Replace("\r", ""));
     }
 
