@@ -96,7 +96,8 @@ public class GnomeAI : MonoBehaviour
 				{
 						//search for waypoints of wrong height and set heightTolerance so that as less as possible waypoints are taken out
 						blockedWaypoints = pathfinding.GetWaypointsOfWrongHeight(this.transform.position.y, heightTolerance);
-						// The waypoints it got stuck on stay blocked, unless no other is left.
+						// The waypoints it got stuck on stay blocked, once each, unless no other is left.
+						stuckOn.RemoveAll(blockedWaypoints.Contains);
 						if(blockedWaypoints.Count == 0 && pathfinding.FindClosestWaypoint(this.transform.position, stuckOn) == null)
 								stuckOn.Clear();
 						blockedWaypoints.AddRange(stuckOn);
