@@ -321,7 +321,7 @@ public class Convenience
     /// Wakes bodies and enables colliders on every child when enabling, and does the reverse when
     /// disabling. Children without a rigidbody or collider are skipped.
     /// </summary>
-    public static void ToggeRagdoll(GameObject targetObject, bool ragdollEnabled = true)
+    public static void ToggleRagdoll(GameObject targetObject, bool ragdollEnabled = true)
     {
         if (ragdollEnabled)
         {

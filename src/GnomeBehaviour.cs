@@ -92,7 +92,7 @@ public class GnomeBehaviour : MonoBehaviour {
 
 			// Ragdoll; the controller is turned off after it, since the ragdoll enables every
 			// collider
-			Convenience.ToggeRagdoll(gameObject, true);
+			Convenience.ToggleRagdoll(gameObject, true);
 			Convenience.ToggleGravity(gameObject, true);
 			controller.enabled = false;
 			Instantiate(blood, point, blood.rotation);

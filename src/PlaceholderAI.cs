@@ -306,7 +306,7 @@ public class PlaceholderAI : MonoBehaviour
 			collider.enabled = false;
 
 			// Ragdoll
-			Convenience.ToggeRagdoll(rootTransform.gameObject, true);
+			Convenience.ToggleRagdoll(rootTransform.gameObject, true);
 			Convenience.ToggleGravity(rootTransform.gameObject, true);
 
 			foreach (Collider childCollider in gameObject.GetComponentsInChildren<Collider>())

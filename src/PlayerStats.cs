@@ -95,7 +95,7 @@ public class PlayerStats : MonoBehaviour {
 		GetComponentInChildren<Animator>().enabled = false;
 
 		Convenience.ToggleRigidKinematics(gameObject, false);
-		Convenience.ToggeRagdoll(gameObject, true);
+		Convenience.ToggleRagdoll(gameObject, true);
 		Convenience.ToggleGravity(gameObject, true);
 		Convenience.GetMaster().DamageVisual(1f);
 		Convenience.GetMaster().GetComponent<GUIHandler>().FadeOut(Color.red, 5.0f, false);
