@@ -17,7 +17,7 @@ public class EndScreenController : MonoBehaviour {
 	private float currentBrightness = 1f;
 	private bool isTransitioning = false;
 
-	private GUIStyle gUITextStyle;
+	private GUIStyle guiTextStyle;
 	private GUIHandler guiMaster;
 	
 	void Start () {
@@ -27,7 +27,7 @@ public class EndScreenController : MonoBehaviour {
 		// fadeIn is true, so this starts fully white and clears over 2 seconds.
 		guiMaster.FadeOut(Color.white, 2f, true);
 
-		gUITextStyle = new GUIStyle();
+		guiTextStyle = new GUIStyle();
 		isTransitioning = true;
 
 	}
@@ -96,7 +96,7 @@ public class EndScreenController : MonoBehaviour {
 		}
 		
 		// An empty label with a blank style makes an invisible button over the drawn texture.
-		if(GUI.Button(buttonRect, string.Empty, gUITextStyle)) {
+		if(GUI.Button(buttonRect, string.Empty, guiTextStyle)) {
 			return true;
 		} else {
 			return false;

@@ -17,7 +17,7 @@ public class GUIHandler : MonoBehaviour {
 	public Texture2D cursorSprite;
 	public Texture2D controls;
 
-	private GUIStyle gUITextStyle;
+	private GUIStyle guiTextStyle;
 
 	private float buttonRowHeight = 48f; // The space from top to bottom for each settings button
 	private float buttonPositionModifier = 24f;
@@ -107,7 +107,7 @@ public class GUIHandler : MonoBehaviour {
 		// cursor sprite.
 		if(careAboutPausing) {
 			if(!gameIsPaused) {
-				currentMenu = 0;
+				currentMenu = _MENU_ROOT;
 			} else {
 				// Mouse y is flipped to GUI coordinates, with the sprite's top left at the
 				// pointer.
@@ -139,13 +139,13 @@ public class GUIHandler : MonoBehaviour {
 		GUI.DrawTexture(new Rect(64f, Screen.height / 2f - menuHeight / 2, Screen.width - 128f, menuHeight), pauseBG);
 		
 		// Size changes go to the shared style, so every later label uses the last size set.
-		gUITextStyle.fontSize = 24;
+		guiTextStyle.fontSize = 24;
 		
-		GUI.Label(new Rect(64f, Screen.height / 2f - 140f, Screen.width - 128f, 64f), "OPTIONS", gUITextStyle);
+		GUI.Label(new Rect(64f, Screen.height / 2f - 140f, Screen.width - 128f, 64f), "OPTIONS", guiTextStyle);
 
-		gUITextStyle.fontSize = 12;
+		guiTextStyle.fontSize = 12;
 
-		GUI.Label(new Rect(64f, Screen.height / 2f - 144f, Screen.width - 128f, 128f), "MOUSE SENSITIVITY:", gUITextStyle);
+		GUI.Label(new Rect(64f, Screen.height / 2f - 144f, Screen.width - 128f, 128f), "MOUSE SENSITIVITY:", guiTextStyle);
 		
 		// Rounding before the slider keeps the shown percentage a whole number.
 		mouseSensitivity = Mathf.Round(mouseSensitivity);
@@ -154,7 +154,7 @@ public class GUIHandler : MonoBehaviour {
 			Convenience.SetMouseSensitivity((int)mouseSensitivity);
 		}
 		
-		GUI.Label(new Rect(64f, Screen.height / 2f - 62f, Screen.width - 128f, 32f), mouseSensitivity.ToString() + "%", gUITextStyle);
+		GUI.Label(new Rect(64f, Screen.height / 2f - 62f, Screen.width - 128f, 32f), mouseSensitivity.ToString() + "%", guiTextStyle);
 
 		if(GUI.Button(ButtonRect(2), "VISUAL SETTINGS")) {
 			currentMenu = _MENU_VISUAL;
@@ -174,11 +174,11 @@ public class GUIHandler : MonoBehaviour {
 		
 		GUI.DrawTexture(new Rect(64f, Screen.height / 2f - menuHeight, Screen.width - 128f, menuHeight * 2f), pauseBG);
 		
-		gUITextStyle.fontSize = 24;
-		GUI.Label(new Rect(64f, Screen.height / 2f - 256f, Screen.width - 128f, 64f), "VISUAL SETTINGS", gUITextStyle);
+		guiTextStyle.fontSize = 24;
+		GUI.Label(new Rect(64f, Screen.height / 2f - 256f, Screen.width - 128f, 64f), "VISUAL SETTINGS", guiTextStyle);
 		
-		gUITextStyle.fontSize = 12;
-		GUI.Label(new Rect(64f, Screen.height / 2f - 208f, Screen.width - 128f, 64f), "PRESET:", gUITextStyle);
+		guiTextStyle.fontSize = 12;
+		GUI.Label(new Rect(64f, Screen.height / 2f - 208f, Screen.width - 128f, 64f), "PRESET:", guiTextStyle);
 		// The grid returns the chosen index; the quality level is only applied when it changes,
 		// not on every GUI pass.
 		qualityLevel = GUI.SelectionGrid(new Rect(Screen.width / 2f - 128f, Screen.height / 2f - 160f, 256f, 24f), qualityLevel, QualitySettings.names, 4);
@@ -186,19 +186,19 @@ public class GUIHandler : MonoBehaviour {
 			QualitySettings.SetQualityLevel(qualityLevel);
 		}
 		
-		GUI.Label(new Rect(64f, Screen.height / 2f - 148f, Screen.width - 128f, 64f), "TEXTURE SIZE:", gUITextStyle);
+		GUI.Label(new Rect(64f, Screen.height / 2f - 148f, Screen.width - 128f, 64f), "TEXTURE SIZE:", guiTextStyle);
 		// Index 0, 1, 2 map to masterTextureLimit full, half and quarter size.
 		QualitySettings.masterTextureLimit = GUI.SelectionGrid(new Rect(Screen.width / 2f - 96f, Screen.height / 2f - 100f, 192f, 24f), QualitySettings.masterTextureLimit, new string[] {"FULL", "HALF", "1/4"}, 3);
 		
 		Camera.main.GetComponent<Bloom>().enabled = GUI.Toggle(new Rect(Screen.width / 2f - 32f, Screen.height / 2f - 64f, 64f, 24f), Camera.main.GetComponent<Bloom>().enabled, "BLOOM");
 		Camera.main.GetComponent<SSAOEffect>().enabled = GUI.Toggle(new Rect(Screen.width / 2f - 32f, Screen.height / 2f - 40f, 64f, 24f), Camera.main.GetComponent<SSAOEffect>().enabled, "SSAO");
 		
-		gUITextStyle.fontSize = 9;
-		gUITextStyle.fontSize = 12;
+		guiTextStyle.fontSize = 9;
+		guiTextStyle.fontSize = 12;
 		
 		Screen.fullScreen = GUI.Toggle(new Rect(Screen.width / 2f - 32f, Screen.height / 2f - 16f, 128f, 24f), Screen.fullScreen, "FULL SCREEN");
 		
-		GUI.Label(new Rect(64f, Screen.height / 2f - 8f, Screen.width - 128f, 64f), "RESOLUTION:", gUITextStyle);
+		GUI.Label(new Rect(64f, Screen.height / 2f - 8f, Screen.width - 128f, 64f), "RESOLUTION:", guiTextStyle);
 		GUI.Box(new Rect(Screen.width / 2f - 96f, Screen.height / 2f + 40f, 192f, 24f), Screen.width + " x " + Screen.height);
 		
 		// The arrows wrap around the resolution list in both directions.
@@ -220,10 +220,10 @@ public class GUIHandler : MonoBehaviour {
 			Screen.SetResolution(Screen.resolutions[currentRes].width, Screen.resolutions[currentRes].height, Screen.fullScreen);
 		}
 		
-		GUI.Label(new Rect(64f, Screen.height / 2f + 20f, Screen.width - 128f, 128f), "BRIGHTNESS:", gUITextStyle);
+		GUI.Label(new Rect(64f, Screen.height / 2f + 20f, Screen.width - 128f, 128f), "BRIGHTNESS:", guiTextStyle);
 		brightness = Mathf.Round(brightness);
 		brightness = GUI.HorizontalSlider(new Rect(Screen.width / 2f - 128f, Screen.height / 2f + 96f, 256f, 32f), brightness, 10f, 200f);
-		GUI.Label(new Rect(64f, Screen.height / 2f + 102f, Screen.width - 128f, 32f), brightness.ToString() + "%", gUITextStyle);
+		GUI.Label(new Rect(64f, Screen.height / 2f + 102f, Screen.width - 128f, 32f), brightness.ToString() + "%", guiTextStyle);
 
 		if(GUI.Button(ButtonRect(6), "BACK")) {
 			currentMenu = _MENU_OPTIONS;
@@ -244,7 +244,7 @@ public class GUIHandler : MonoBehaviour {
 	}
 
 	public void SetStyle(GUIStyle style) {
-		gUITextStyle = style;
+		guiTextStyle = style;
 	}
 
 	private void FadeOutControl() {
