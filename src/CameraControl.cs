@@ -100,15 +100,15 @@ public class CameraControl : MonoBehaviour
             // Numbers files _01 to _09, then _10 onward without padding, taking the first number
             // not yet used for today's date.
             int i = 1;
-            string temp = "0";
-            while (System.IO.File.Exists(Application.dataPath + "/screenshot_" + Convenience.GetDate() + "_" + temp + i + ".png"))
+            string padding = "0";
+            while (System.IO.File.Exists(Application.dataPath + "/screenshot_" + Convenience.GetDate() + "_" + padding + i + ".png"))
             {
                 i++;
                 if (i == 10)
-                    temp = string.Empty;
+                    padding = string.Empty;
             }
-            Debug.Log("Saving screenshot 'screenshot_" + Convenience.GetDate() + "_" + temp + i + ".png'.");
-            Application.CaptureScreenshot(Application.dataPath + "/screenshot_" + Convenience.GetDate() + "_" + temp + i + ".png");
+            Debug.Log("Saving screenshot 'screenshot_" + Convenience.GetDate() + "_" + padding + i + ".png'.");
+            Application.CaptureScreenshot(Application.dataPath + "/screenshot_" + Convenience.GetDate() + "_" + padding + i + ".png");
         }
     }
 

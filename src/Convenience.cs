@@ -158,13 +158,13 @@ public class Convenience
     {
         // Pads day and month to two digits: day 5 of month 3 gives "05_03_" followed by the year.
         DateTime date = DateTime.Today;
-        string prefix1 = string.Empty;
-        string prefix2 = string.Empty;
+        string dayPadding = string.Empty;
+        string monthPadding = string.Empty;
         if (date.Month < 10)
-            prefix2 = "0";
+            monthPadding = "0";
         if (date.Day < 10)
-            prefix1 = "0";
-        return prefix1 + date.Day + "_" + prefix2 + date.Month + "_" + date.Year;
+            dayPadding = "0";
+        return dayPadding + date.Day + "_" + monthPadding + date.Month + "_" + date.Year;
     }
 
 
@@ -174,7 +174,7 @@ public class Convenience
     /// <returns>Formatted time: h:m:s.ms.</returns>
     public static string GetFormattedTime()
     {
-        int miliseconds = (int)Mathf.Round(Time.time * 1000) % 1000;
+        int milliseconds = (int)Mathf.Round(Time.time * 1000) % 1000;
         int seconds = (int)Mathf.Round(Time.time * 1000) / 1000;
         // Example: Time.time 3725.25 gives 62 minutes and 5 seconds, then 1 hour and 2 minutes, so
         // "01:02:05.250".
@@ -183,25 +183,25 @@ public class Convenience
         int hours = (minutes - minutes % 60) / 60;
         minutes -= hours * 60;
 
-        string prefix1 = string.Empty;
-        string prefix2 = string.Empty;
-        string prefix3 = string.Empty;
-        string prefix4 = string.Empty;
+        string millisecondsPadding = string.Empty;
+        string secondsPadding = string.Empty;
+        string minutesPadding = string.Empty;
+        string hoursPadding = string.Empty;
 
         // Milliseconds are padded to three digits: 7 becomes "007" and 45 becomes "045".
-        if (miliseconds < 10)
-            prefix1 = "00";
-        else if (miliseconds < 100)
-            prefix1 = "0";
+        if (milliseconds < 10)
+            millisecondsPadding = "00";
+        else if (milliseconds < 100)
+            millisecondsPadding = "0";
 
         if (seconds < 10)
-            prefix2 = "0";
+            secondsPadding = "0";
         if (minutes < 10)
-            prefix3 = "0";
+            minutesPadding = "0";
         if (hours < 10)
-            prefix4 = "0";
+            hoursPadding = "0";
 
-        return prefix4 + hours + ":" + prefix3 + minutes + ":" + prefix2 + seconds + "." + prefix1 + miliseconds;
+        return hoursPadding + hours + ":" + minutesPadding + minutes + ":" + secondsPadding + seconds + "." + millisecondsPadding + milliseconds;
     }
 
 
