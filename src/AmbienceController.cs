@@ -30,7 +30,7 @@ public class AmbienceController : MonoBehaviour
         // Animated properties
         Transform currentTransform = transitions[0];
         float closestDistance = GetPlayerDistanceTo(currentTransform);
-        int highestTransition = 0;
+        int closestTransition = 0;
         // Picks the transition whose local z, ignoring sign, is closest to the player.
         for (int i = 0; i < transitions.Length; i++)
         {
@@ -38,16 +38,16 @@ public class AmbienceController : MonoBehaviour
             {
                 currentTransform = transitions[i];
                 closestDistance = GetPlayerDistanceTo(currentTransform);
-                highestTransition = i;
+                closestTransition = i;
             }
         }
-        AmbienceState = highestTransition;
+        AmbienceState = closestTransition;
         // Example: extents.z 5 and size.z 10 give t = (5 - z) / 10. At z = 5 this is 0, giving
         // ambiences[i + 1]; at z = 0 it is 0.5; at z = -5 it is 1, giving ambiences[i]. Lerp
         // clamps t beyond the box.
         Ambience.Apply(Ambience.Lerp(
-            ambiences[highestTransition + 1],
-            ambiences[highestTransition],
+            ambiences[closestTransition + 1],
+            ambiences[closestTransition],
             (currentTransform.collider.bounds.extents.z - closestDistance) / currentTransform.collider.bounds.size.z));
     }
 
