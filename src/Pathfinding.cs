@@ -67,10 +67,8 @@ public class Pathfinding : MonoBehaviour
 		
 		public Path PathFromTo(Waypoint start, Waypoint target)
 		{
-				List<Path> AllPossibleWays = FindAllPathsFromTo(start, target);
-				Path resultPath = ShortestPathOfList(AllPossibleWays);
-				
-				return resultPath;
+				List<Path> allPossibleWays = FindAllPathsFromTo(start, target);
+				return ShortestPathOfList(allPossibleWays);
 		}
 		
 		public Path PathToWaypointOfType(Waypoint start, WaypointType targetType, bool fastestWay = false)
