@@ -26,7 +26,7 @@ public class PlayerCombat : MonoBehaviour
 		Physics.IgnoreCollision(collider, Convenience.GetPlayer().collider);
 		mechanicalArm = GameObject.FindGameObjectWithTag("MechArm").transform;
 		mechBlade = GameObject.FindGameObjectWithTag("MechBlade").transform;
-		voice = (Convenience.GetUltimateParent(transform).GetComponentInChildren<PlayerVoice>());
+		voice = Convenience.GetUltimateParent(transform).GetComponentInChildren<PlayerVoice>();
 	}
 
 	void Update()

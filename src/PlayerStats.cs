@@ -80,7 +80,7 @@ public class PlayerStats : MonoBehaviour {
 
 			// Damage colour runs from green at full health to red at zero: at 75 health red is 0.5
 			// and green is 1.
-			Color hurtEnergyColor = new Color(Mathf.Clamp((1-((float)health / 100f))*2, 0f, 1f), Mathf.Clamp(((float)health / 100f)*2, 0f, 1f), 0f);
+			Color hurtEnergyColor = new Color(Mathf.Clamp((1-(health / 100f))*2, 0f, 1f), Mathf.Clamp((health / 100f)*2, 0f, 1f), 0f);
 			damageInstance.GetComponentInChildren<Light>().color = hurtEnergyColor;
 			damageInstance.GetComponentInChildren<ParticleSystem>().renderer.material.SetColor("_TintColor", hurtEnergyColor);
 			Convenience.GetMaster().DamageVisual(0.8f);
