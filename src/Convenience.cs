@@ -144,8 +144,7 @@ public class Convenience
     /// </summary>
     public static void FixCameraPosition()
     {
-        Transform cameraAnchor;
-        cameraAnchor = Camera.main.transform.parent;
+        Transform cameraAnchor = Camera.main.transform.parent;
         cameraAnchor.position = GameObject.FindGameObjectWithTag("Player").transform.position + Vector3.up * 1.7f;
         cameraAnchor.GetComponent<CameraFollow>().positionFix = cameraAnchor.position - GameObject.FindGameObjectWithTag("Player").transform.position;
     }

@@ -15,9 +15,7 @@ public class FinalAreaAtmosphere : MonoBehaviour {
 
 	void Start () {
 
-		Camera cam = Camera.main;
-		GlobalFog[] fogs = cam.GetComponents<GlobalFog>();
-		foreach(GlobalFog candidate in fogs) {
+		foreach(GlobalFog candidate in Camera.main.GetComponents<GlobalFog>()) {
 			// If several AbsoluteY fogs exist, the last one found is used.
 			if(candidate.fogMode == GlobalFog.FogMode.AbsoluteY) {
 				fog = candidate;

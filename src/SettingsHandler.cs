@@ -25,7 +25,6 @@ public class SettingsHandler : MonoBehaviour
 		/// </summary>
 		public static void SaveSettings(string fileName)
 		{
-				string currentPath = Application.dataPath;
 				string editedFileContent =
 						"[VISUAL SETTINGS]" + "\r\n" + 
 						"Resolution=" + Screen.width + "*" + Screen.height + "\r\n" + 
@@ -38,7 +37,7 @@ public class SettingsHandler : MonoBehaviour
 						"Mouse Sensitivity=" + Convenience.GetMouseSensitivity() + "\r\n" +
 						"Brightness=" + Convenience.GetBrightness();
 
-				File.WriteAllText(currentPath + "/" + fileName, editedFileContent);
+				File.WriteAllText(Application.dataPath + "/" + fileName, editedFileContent);
 		}
 
 		/// <summary>
