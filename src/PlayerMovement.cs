@@ -96,8 +96,6 @@ public class PlayerMovement : MonoBehaviour
                     isGrounded = controller.isGrounded;
                     // The character controller built-in isGrounded check sometimes fails when going down stairs, so we need to raycast to properly check if we're actualy grounded
                     RaycastHit groundedHit;
-                    // The CharacterController's isGrounded can miss on stairs going down, so a
-                    // short downward raycast from 0.1 above the feet also counts as grounded.
                     if (!isGrounded && Physics.Raycast(new Ray(transform.position + transform.up * 0.1f, -transform.up * 0.3f), out groundedHit, 0.1f))
                         isGrounded = true;
 
