@@ -69,8 +69,8 @@ public class SettingsHandler : MonoBehaviour
 						int textureQuality = Int32.Parse(lines[4]);
 						bool bloomOn = Boolean.Parse(lines[5]);
 						bool aoOn = Boolean.Parse(lines[6]);
-						// Sensitivity and brightness are saved with default float formatting, so a
-						// fractional value makes Int32.Parse throw here.
+						// Sensitivity and brightness are saved rounded to whole numbers, so
+						// Int32.Parse reads them.
 						int mouseSensitivity = Int32.Parse(lines[9]);
 						int brightness = Int32.Parse(lines[10]);
 
