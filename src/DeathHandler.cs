@@ -27,7 +27,7 @@ public class DeathHandler : MonoBehaviour
             {
                 // Reading material gives each renderer its own instance, so the fade does not
                 // touch shared materials.
-                if (!ReferenceEquals(r.material.shader, Shader.Find("Transparent/Bumped Specular")))
+                if (r.material.shader != Shader.Find("Transparent/Bumped Specular"))
                 {
                     r.material.shader = Shader.Find("Transparent/Bumped Specular");
                 }
