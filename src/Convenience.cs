@@ -173,8 +173,9 @@ public class Convenience
     /// <returns>Formatted time: h:m:s.ms.</returns>
     public static string GetFormattedTime()
     {
-        int milliseconds = (int)Mathf.Round(Time.time * 1000) % 1000;
-        int seconds = (int)Mathf.Round(Time.time * 1000) / 1000;
+        int totalMilliseconds = (int)Mathf.Round(Time.time * 1000);
+        int milliseconds = totalMilliseconds % 1000;
+        int seconds = totalMilliseconds / 1000;
         // Example: Time.time 3725.25 gives 62 minutes and 5 seconds, then 1 hour and 2 minutes, so
         // "01:02:05.250".
         int minutes = (seconds - seconds % 60) / 60;
