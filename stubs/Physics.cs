@@ -96,6 +96,7 @@ namespace UnityEngine
                 transform.position += motion;
                 return collisionFlags;
             }
+            List<Collider> colliders = Physics.Colliders();
             foreach (int axis in new[] { 0, 2, 1 })
             {
                 float step = motion[axis];
@@ -108,7 +109,7 @@ namespace UnityEngine
                 moved.Encapsulate(box.min + shift);
                 moved.Encapsulate(box.max + shift);
                 float allowed = step;
-                foreach (Collider other in Physics.Colliders())
+                foreach (Collider other in colliders)
                 {
                     if (!Blocks(other))
                         continue;
@@ -127,7 +128,7 @@ namespace UnityEngine
             // finds the ground.
             Bounds now = bounds, down = new Bounds(now.center - Vector3.up * 0.3f, now.size);
             if (motion.y <= 0f && (motion.x != 0f || motion.z != 0f))
-                foreach (Collider other in Physics.Colliders())
+                foreach (Collider other in colliders)
                     if (Blocks(other) && Physics.Overlap(down, other.bounds) && !Physics.Overlap(now, other.bounds))
                         collisionFlags |= CollisionFlags.Below;
             isGrounded = (collisionFlags & CollisionFlags.Below) != 0;
